@@ -326,7 +326,7 @@ public class Game : MonoBehaviour
 			dog.GetComponent<Dog2>().OnEatFinished();
             // food holds whatever OnEatTrigger last reported, so a dug bone hides whichever food
             // area was last entered.
-            if(food == EatTrigger.Food.Bone)
+            if(food == EatTrigger.Food.BONE)
             {
                 bone.SetActive(false);
                 boneArea.SetActive(false);
