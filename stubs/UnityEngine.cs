@@ -224,7 +224,7 @@ namespace UnityEngine
     // The host's side: scenes registered by index as code, loaded, and stepped one frame at a time.
     public static class Engine
     {
-        public static float frameTime = 0.02f;
+        public static float frameTime = 1 / 64f;
         internal static readonly List<GameObject> roots = new List<GameObject>();
         internal static readonly List<Object> doomed = new List<Object>();
         internal static int? nextScene;

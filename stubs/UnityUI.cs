@@ -49,6 +49,8 @@ namespace UnityEngine.UI
 
     public class Graphic : Behaviour
     {
+        // One helper serves every graphic in turn, so each must clear it first.
+        static readonly VertexHelper vertexHelper = new VertexHelper();
         public Vector2 size;
         public int vertexCount { get; private set; }
 
@@ -61,9 +63,8 @@ namespace UnityEngine.UI
 
         internal override void Tick()
         {
-            var vh = new VertexHelper();
-            OnPopulateMesh(vh);
-            vertexCount = vh.currentVertCount;
+            OnPopulateMesh(vertexHelper);
+            vertexCount = vertexHelper.currentVertCount;
         }
 
         internal bool Holds(Vector2 point) =>
