@@ -263,8 +263,7 @@ namespace UnityEngine
             return method;
         }
 
-        static List<Component> Active() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components)
-            .Where(c => !(c is Behaviour b) || b.enabled || c is MonoBehaviour).ToList();
+        static List<Component> Active() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).ToList();
 
         public static void Frame()
         {
@@ -283,7 +282,7 @@ namespace UnityEngine
             }
             foreach (var script in running) script.Send("Update");
             foreach (var script in scripts) script.RunCoroutines();
-            foreach (var component in Active()) component.Tick();
+            foreach (var component in Active().Where(c => !(c is Behaviour b) || b.enabled)) component.Tick();
             foreach (var script in Active().OfType<MonoBehaviour>().Where(s => s.enabled && s.started)) script.Send("LateUpdate");
             foreach (var o in doomed)
             {

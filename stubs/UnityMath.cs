@@ -36,7 +36,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.n - b.n);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.n);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.n * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.n * d);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     }
 

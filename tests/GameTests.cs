@@ -101,6 +101,19 @@ public class GameTests
     }
 
     [Fact]
+    public void TheChainSoundsWhenTheDogSetsOffOrTurnsSharplyOnly()
+    {
+        Play();
+        settings.currentTiredness = 0.5f;
+        Tap(new Vector3(0, 0, 7));
+        Wait(1.05f);
+        Tap(new Vector3(0, 0, 7));
+        Assert.Single(RuntimeManager.oneShots, "event:/SFX/Dog/Chain");
+        Tap(dogAt + new Vector3(3, 0, 0));
+        Assert.Equal(2, RuntimeManager.oneShots.Count(s => s == "event:/SFX/Dog/Chain"));
+    }
+
+    [Fact]
     public void TapsOnTheUiAreNotTakenAndTheButtonsCatchThemWithoutDrawing()
     {
         Play();
