@@ -6,7 +6,7 @@ public class AmbientSound : MonoBehaviour
     private FMOD.Studio.EventInstance Soundtrack;
 
     [FMODUnity.EventRef]
-    public string music = "event:Soundtrack/guitar";
+    public string music = "event:/Soundtrack/guitar";
 
     [Range(0f, 1f)] public float bInt;
     private FMOD.Studio.ParameterInstance birdsInt;
@@ -42,6 +42,14 @@ public class AmbientSound : MonoBehaviour
         Soundtrack.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         Rain.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         Birds.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+    }
+
+    void OnDestroy()
+    {
+        Stop();
+        Soundtrack.release();
+        Rain.release();
+        Birds.release();
     }
 
     // Update is called once per frame

@@ -579,7 +579,7 @@ public class Game : MonoBehaviour
         var e2 = ripples.emission;
         var r2 = e2.rateOverTime;
         r2.constant = 0;
-        e2.rateOverTime = r1;
+        e2.rateOverTime = r2;
 
         while (t < time)
         {

@@ -1,5 +1,6 @@
 // Stand-in for FMOD Studio and its Unity integration (FMOD.Studio, FMODUnity): nothing is heard;
-// it keeps which events play and their parameters' values, and writes a line for each one-shot.
+// it looks events up by path, keeps the instances not yet released, whether they play and their parameters' values,
+// and writes a line for each one-shot.
 using System;
 using System.Collections.Generic;
 using FMOD.Studio;
@@ -18,6 +19,7 @@ namespace FMOD.Studio
         internal EventInstance(string path) { this.path = path; }
         public void start() => playing = true;
         public void stop(STOP_MODE mode) => playing = false;
+        public void release() => FMODUnity.RuntimeManager.instances.Remove(this);
         public void getParameter(string name, out ParameterInstance instance) => instance = new ParameterInstance(this, name);
     }
 
@@ -40,16 +42,19 @@ namespace FMODUnity
         public static readonly List<EventInstance> instances = new List<EventInstance>();
         public static readonly List<string> oneShots = new List<string>();
 
+        // As FMOD, an event is found only by a path of the form event:/folder/name.
+        static string Lookup(string path) => path.StartsWith("event:/") ? path : throw new Exception("FMOD event not found: " + path);
+
         public static EventInstance CreateInstance(string path)
         {
-            var instance = new EventInstance(path);
+            var instance = new EventInstance(Lookup(path));
             instances.Add(instance);
             return instance;
         }
 
         public static void PlayOneShot(string path, Vector3 position)
         {
-            oneShots.Add(path);
+            oneShots.Add(Lookup(path));
             Console.WriteLine("sound: " + path);
         }
     }

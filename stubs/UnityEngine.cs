@@ -92,6 +92,7 @@ namespace UnityEngine
         internal void Kill()
         {
             destroyed = true;
+            foreach (var script in components.OfType<MonoBehaviour>().Where(s => s.started)) script.Send("OnDestroy");
             foreach (var child in transform.children) child.gameObject.Kill();
         }
     }

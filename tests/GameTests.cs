@@ -345,7 +345,7 @@ public class GameTests
     public void PlayAgainStopsTheAmbientSoundsAndLoadsTheSceneAfresh()
     {
         var sounds = RuntimeManager.instances.TakeLast(3).ToList();
-        Assert.Equal(new[] { "event:/SFX/atmo/Birds", "event:/SFX/atmo/Rain", "event:Soundtrack/guitar" }, sounds.Select(s => s.path));
+        Assert.Equal(new[] { "event:/SFX/atmo/Birds", "event:/SFX/atmo/Rain", "event:/Soundtrack/guitar" }, sounds.Select(s => s.path));
         Assert.All(sounds, s => Assert.True(s.playing));
         Play();
         var first = game;
