@@ -254,9 +254,9 @@ public class Dog2 : MonoBehaviour
 
                 // Only the horizontal difference from the wanted velocity is applied, so gravity
                 // keeps the vertical part.
-                var ddd = moveVelocity - rigidbody.velocity;
-                ddd.y = 0;
-                rigidbody.AddForce(ddd, ForceMode.VelocityChange);
+                var velocityChange = moveVelocity - rigidbody.velocity;
+                velocityChange.y = 0;
+                rigidbody.AddForce(velocityChange, ForceMode.VelocityChange);
 
                 delta.y = 0;
                 Rotate(delta.normalized);
