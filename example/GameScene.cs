@@ -28,7 +28,6 @@ public static class GameScene
         Make("Ground").layer = LayerMask.NameToLayer("Terrain");
         var post = Make("Post");
         var chain = post.AddComponent<VerletChain>();
-        chain.chainStart = post;
         chain.lineLength = 6;
 
         var dog = Make("Dog", null, new Vector3(0, 0, 1));

@@ -243,8 +243,6 @@ public class Dog2 : MonoBehaviour
             var delta = target - transform.position;
             delta.y = 0;
             var dis = delta.magnitude;
-            // This local is never read and hides the post field.
-            var post = new Vector3(transform.position.x - chainSystem.chainStart.transform.position.x, 0, transform.position.z - chainSystem.chainStart.transform.position.z);
 
             // Within 0.1 units the dog counts as arrived and stops, which may let it lie down.
             if (dis > 0.1f)

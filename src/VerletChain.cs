@@ -1,10 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The dog's chain, fastened at chainStart; Dog2 keeps its targets within lineLength of it.
+/// The dog's chain; Dog2 keeps its targets within lineLength of the post.
 /// </summary>
 public class VerletChain : MonoBehaviour
 {
-    public GameObject chainStart;
     public float lineLength = 5f;
 }
