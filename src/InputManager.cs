@@ -21,8 +21,7 @@ public class InputManager : MonoBehaviour
         else if (Input.touchCount > 0)
         {
             var touch = Input.GetTouch(0);
-            // Touch x/y deltas map to world -z... swapped axes: screen y drives -x, screen x
-            // drives z.
+            // The touch delta's axes are swapped: screen y drives -x, screen x drives z.
             dog.GetComponent<Dog2>().OnInput(new Vector3(-touch.deltaPosition.y, 0, touch.deltaPosition.x));
 
             if (touch.phase == TouchPhase.Ended)

@@ -50,7 +50,7 @@ public class Puddle : MonoBehaviour
 
     public bool CanDrink()
     {
-        return (currentState + 1 < states.Length && !drinking) ? true : false;
+        return currentState + 1 < states.Length && !drinking;
     }
 
     void Update ()
