@@ -230,13 +230,13 @@ public class Dog2 : MonoBehaviour
 
         // Tiredness up to 0.5 gives 0; 0.75 gives 0.5 and 1.0 gives 1. Values at or below 0.1 snap
         // to 0, so the dog walks and does not run slowly.
-        var tp = Mathf.Max(0, GlobalSettings.instance.currentTiredness - 0.5f) / 0.5f;
-        if (tp <= 0.1f)
+        var runBlend = Mathf.Max(0, GlobalSettings.instance.currentTiredness - 0.5f) / 0.5f;
+        if (runBlend <= 0.1f)
         {
-            tp = 0;
+            runBlend = 0;
         }
-        speed = walkSpeed + (runSpeed - walkSpeed) * tp;
-        animator.SetFloat("RunBlend", tp);
+        speed = walkSpeed + (runSpeed - walkSpeed) * runBlend;
+        animator.SetFloat("RunBlend", runBlend);
 
         if (targetSet)
         {
